@@ -142,9 +142,9 @@ public class mellaria_gamePlayManager : MonoBehaviour
     // 游戏开始时 创建的地图
     void mapUpdate_gameStart() {
 
-        // The int overload of Random.Range excludes the upper bound, so this gives 0 to 13. Until
+        // The int overload of Random.Range excludes the upper bound, so this gives 0 to 14. Until
         // trainingFinished is stored as nonzero, the training set (index 15) replaces it.
-        level_index = Random.Range(0, 14);
+        level_index = Random.Range(0, 15);
         if (PlayerPrefs.GetInt("trainingFinished", 0) == 0) {
             level_index = 15;
         }
@@ -189,7 +189,7 @@ public class mellaria_gamePlayManager : MonoBehaviour
 
             // Only the random sets follow from here. The training set is used only as the first
             // set after Start or gameReStart.
-            level_index = Random.Range(0,14);
+            level_index = Random.Range(0,15);
             // The next set's prefab positions are added to the world position of the last piece
             // placed, so each new set continues from where the previous one ended.
             prefab_floor_position_beginning = prefab_floor_position_last;
