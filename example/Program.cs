@@ -18,11 +18,11 @@ public static class Program
         print_floor("Start", manager);
 
         GameObject chan = GameObject.Find("mellaria_unitychan");
+        chan.transform.rotation = Quaternion.Euler(0, 90, 0);
         for (int i = 0; i < steps; i++) {
             // The character reaches the newest floor
             GameObject newest = (GameObject)manager.prefab_floor_gameObjects[manager.prefab_floor_gameObjects.Count - 1];
             chan.transform.position = newest.transform.position;
-            chan.transform.rotation = Quaternion.Euler(0, 90, 0);
             manager.mapUpdate_gamePlay(newest.GetComponentInChildren<game_floor_rebornPoint_manager>().floor_index);
         }
         print_floor("after " + steps + " mapUpdate_gamePlay", manager);

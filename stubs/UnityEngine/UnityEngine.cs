@@ -236,11 +236,8 @@ namespace UnityEngine
 
         // The object itself first, then its children
         public T GetComponentInChildren<T>() where T : Component {
-            T component = GetComponent<T>();
-            foreach (Transform child in transform.children) {
-                component = component ?? child.gameObject.GetComponentInChildren<T>();
-            }
-            return component;
+            return GetComponent<T>() ?? transform.children
+                .Select(child => child.gameObject.GetComponentInChildren<T>()).FirstOrDefault(c => c != null);
         }
 
         // Calls the named method, private ones too, on every MonoBehaviour of this object
