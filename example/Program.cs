@@ -19,6 +19,8 @@ public static class Program
 
         GameObject chan = GameObject.Find("mellaria_unitychan");
         chan.transform.rotation = Quaternion.Euler(0, 90, 0);
+        // The character runs on along the floor
+        chan.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 8);
         for (int i = 0; i < steps; i++) {
             // The character reaches the newest floor
             GameObject newest = (GameObject)manager.prefab_floor_gameObjects[manager.prefab_floor_gameObjects.Count - 1];
@@ -30,7 +32,8 @@ public static class Program
         manager.gameReStart();
         print_floor("gameReStart", manager);
         AudioSource music = manager.mainCamera.GetComponent<AudioSource>();
-        Console.WriteLine("character at " + chan.transform.position + ", rotation " + chan.transform.rotation);
+        Console.WriteLine("character at " + chan.transform.position + ", rotation " + chan.transform.rotation
+            + ", velocity " + chan.GetComponent<Rigidbody>().velocity);
         Console.WriteLine("playing: " + (music.isPlaying ? music.clip.name : "nothing"));
     }
 

@@ -131,6 +131,7 @@ public class mellaria_gamePlayManager : MonoBehaviour
         // 角色初始化
         mellaria_unitychan.transform.position = chan_original_position; // 最初位置
         mellaria_unitychan.transform.rotation = Quaternion.Euler(0, 0, 0);
+        chan_rigidbody.velocity = new Vector3(0, 0, 0); // 清除速度
         // 音乐
         mellaria_gameMusic_script.backgroundMusic_mainMenu_play();
     }

@@ -87,6 +87,7 @@ public class floor_tests
         List<GameObject> old = manager.prefab_floor_gameObjects.Cast<GameObject>().ToList();
         chan.transform.position = new Vector3(0, 1, 200);
         chan.transform.rotation = Quaternion.Euler(0, 90, 0);
+        chan.GetComponent<Rigidbody>().velocity = new Vector3(0, -5, 3);
         PlayerPrefs.SetInt("playerLife", 0);
 
         manager.gameReStart();
@@ -95,6 +96,7 @@ public class floor_tests
         assert_opening(manager, manager.prefab_floor_level_16);
         Assert.Equal(first_position, chan.transform.position);
         Assert.Equal(new Quaternion(0, 0, 0, 1), chan.transform.rotation);
+        Assert.Equal(new Vector3(0, 0, 0), chan.GetComponent<Rigidbody>().velocity);
         AudioSource music = manager.mainCamera.GetComponent<AudioSource>();
         Assert.True(music.isPlaying);
         Assert.Same(manager.mainCamera.GetComponent<mellaria_gameMusic>().backgroundMusic_mainMenu, music.clip);

@@ -156,6 +156,7 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
+        public Vector3 velocity;
     }
 
     public class AudioClip : Object
